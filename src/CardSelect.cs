@@ -41,8 +41,9 @@ public class CardSelect : MonoBehaviour
 	void OnEnable(){
 		System.Threading.Interlocked.Exchange(ref hitCnt, 0);
 		// Records the original card size from CardBack1 so shrunken cards can be restored; all
-		// three backs are assumed to share it.
-		cardSize = CardBack1.transform.localScale;
+		// three backs are assumed to share it. It is read only at counter 3, while no back is shrunk.
+		if (counter == 3)
+			cardSize = CardBack1.transform.localScale;
 	}
 
 	void Update () {

@@ -59,8 +59,8 @@ public class GameScript : MonoBehaviour
     List<Texture2D> all_color2 = null;
 
     /// <summary>
-    /// One slot per ordered match index, set to 1 by MatchMade; only used by the Alphabet 2x3
-    /// ordering rule.
+    /// One slot per ordered match index, set to 1 by MatchMade and cleared by InitGame; only used
+    /// by the Alphabet 2x3 ordering rule.
     /// </summary>
     int[] madeMatches = new int[26];
     Hashtable ht_matchList;
@@ -94,6 +94,7 @@ public class GameScript : MonoBehaviour
         cardBack = back;
         print("OnEnable: goCards.count is " + goCards.Length);
         limit = matchLimit;
+        System.Array.Clear(madeMatches, 0, madeMatches.Length);
         adScreen.active = false;
         adScreen.SetActiveRecursively(false);
         Initialize_Icon();
@@ -172,16 +173,15 @@ public class GameScript : MonoBehaviour
         Debug.Log((dbg++).ToString());
 
         //The remaining out of 26 deficit is equally filled here
+        List<Texture2D> leftOverFaces = new List<Texture2D>(all_animals);
         for (int i = 0; i < leftOver; ++i)
         {
-            // The integer Random.Range excludes its upper bound, so with Count-1 the last face in
-            // the list is never picked here.
-            Texture2D tempTex = (Texture2D)all_animals[(int)Random.Range(0, all_animals.Count-1)];
+            Texture2D tempTex = (Texture2D)leftOverFaces[(int)Random.Range(0, leftOverFaces.Count)];
             playList.Add(tempTex);
             playList.Add(tempTex);
-            // Removing the picked face keeps leftover pairs from repeating a face, and it shrinks
-            // all_animals for later rounds.
-            all_animals.Remove(tempTex);
+            // Removing the picked face from this round's copy keeps leftover pairs from repeating
+            // a face, and all_animals stays whole for later rounds.
+            leftOverFaces.Remove(tempTex);
         }
 
         Debug.Log((dbg++).ToString());
@@ -471,12 +471,12 @@ public class GameScript : MonoBehaviour
     }
 
     /// <summary>
-    /// True when every made-match slot below idx-1 is set; idx 1 or 2 always passes because the
-    /// loop is empty.
+    /// True when every made-match slot below idx is set; idx 0 always passes because the loop is
+    /// empty.
     /// </summary>
     bool MatchedInOrder(int idx)
     {
-        for (int i = 0; i < idx - 1; ++i)
+        for (int i = 0; i < idx; ++i)
         {
             if (madeMatches[i] == 0)
             {
@@ -488,7 +488,7 @@ public class GameScript : MonoBehaviour
 
     void MatchMade(int idx)
     {
-        madeMatches[idx - 1] = 1;
+        madeMatches[idx] = 1;
     }
 
     /// <summary>
@@ -801,9 +801,7 @@ public class GameScript : MonoBehaviour
 
         if (pbCopy.Count > 0)
         {
-            // As elsewhere, Count-1 with the integer Random.Range never picks the last unpaired
-            // card.
-            int rInt = (int)Random.Range(0, pbCopy.Count - 1);
+            int rInt = (int)Random.Range(0, pbCopy.Count);
             print("pbCopy.Count is " + pbCopy.Count + ". rInt is " + rInt);
 
             string textureName = spbCopy[rInt];
@@ -900,9 +898,7 @@ public class GameScript : MonoBehaviour
 
     void SetRandomTexture(ref Card card)
     {
-        // Integer Random.Range with Count-1 never picks the last entry, and on a one-item list it
-        // returns 0.
-        int rint = (int)Random.Range(0, playList.Count - 1);
+        int rint = (int)Random.Range(0, playList.Count);
         Texture2D t = (Texture2D)playList[rint];
         print("Spawn random card: " + playList[rint].name);
         playList.RemoveAt(rint);

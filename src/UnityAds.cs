@@ -60,7 +60,7 @@ public class UnityAds : MonoBehaviour
 
 	IEnumerator ShowAd()
 	{
-		while(!Advertisement.IsReady())
+		while(Advertisement.isSupported && !Advertisement.IsReady())
 			yield return new WaitForSeconds(.25f);
 		if (Advertisement.IsReady())
 		{

@@ -5,7 +5,8 @@ namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
-        public static bool isSupported => true;
+        /// <summary>True unless set otherwise, as on a platform without ads.</summary>
+        public static bool isSupported { get; set; } = true;
         public static bool isInitialized { get; internal set; }
         public static string gameId { get; private set; }
         public static bool testMode { get; private set; }

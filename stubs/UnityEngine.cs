@@ -415,6 +415,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Advertisements.Advertisement.isInitialized = false;
+            Advertisements.Advertisement.isSupported = true;
             objects.Clear();
             destroyed.Clear();
             Time.time = 0;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
@@ -12,8 +13,9 @@ using Xunit;
 public class GameTests
 {
     readonly GameHost host = new GameHost(1024, 768);
+    readonly StringWriter printed = new StringWriter();
 
-    /// <summary>Runs commands and returns what the game printed meanwhile.</summary>
+    /// <summary>Runs commands and returns what the game printed meanwhile, which is also kept in printed.</summary>
     string Run(params string[] commands)
     {
         TextWriter console = Console.Out;
@@ -21,6 +23,7 @@ public class GameTests
         Console.SetOut(output);
         try { foreach (string command in commands) host.Execute(command); }
         finally { Console.SetOut(console); }
+        printed.Write(output);
         return output.ToString();
     }
 
@@ -34,16 +37,24 @@ public class GameTests
 
     void StartRound(string back = "CardBack2") => Run("wait 4.5", "click " + back, "wait 1.5");
 
-    void PlayRound()
+    int FaceIndex(string face) => host.Game.all_animals.FindIndex(texture => texture.name == face);
+
+    int Limit() => (int)typeof(GameScript).GetField("limit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(host.Game);
+
+    /// <summary>Matches pairs until the end screen shows, lowest face index first; returns the faces seen.</summary>
+    HashSet<string> PlayRound()
     {
-        for (int turn = 0; turn < 40 && host.Board.activeSelf; turn++)
+        HashSet<string> seen = new HashSet<string>();
+        for (int turn = 0; turn < 60 && host.Board.activeSelf; turn++)
         {
             Assert.False(host.EndScreen.activeSelf);
-            Card[] pair = Faces().First(face => face.Count() >= 2).Take(2).ToArray();
+            seen.UnionWith(Faces().Select(face => face.Key));
+            Card[] pair = Faces().Where(face => face.Count() >= 2).OrderBy(face => FaceIndex(face.Key)).First().Take(2).ToArray();
             Run("click " + pair[0].cardObject.name, "click " + pair[1].cardObject.name, "wait 2");
         }
         Assert.False(host.Board.activeSelf);
         Assert.True(host.EndScreen.activeSelf);
+        return seen;
     }
 
     [Fact]
@@ -176,6 +187,15 @@ public class GameTests
         Assert.True(Advertisement.testMode);
         Assert.False(host.VideoAd.activeSelf);
         Assert.DoesNotContain("Ad shown", output);
+
+        // Without ad support the service never gets ready, and the video ad hides at once.
+        GameHost unsupported = new GameHost(1024, 768);
+        Advertisement.isSupported = false;
+        unsupported.Execute("wait 0.1");
+        unsupported.VideoAd.SetActive(true);
+        unsupported.Execute("wait 0.1");
+        Assert.False(Advertisement.isInitialized);
+        Assert.False(unsupported.VideoAd.activeSelf);
     }
 
     [Fact]
@@ -211,6 +231,20 @@ public class GameTests
         Assert.True(host.Board.activeSelf);
         Assert.False(host.AdScreenObject.activeSelf);
         Assert.Equal("back_red", Cards()[0].cardObject.transform.Find("CardBack").GetComponent<Renderer>().material.mainTexture.name);
+        Assert.Equal(6, PlayRound().Count);
+    }
+
+    [Fact]
+    public void AlphabetPairsCountOnlyInOrderEachRound()
+    {
+        (host.Game.gameType, host.Game.layout) = ("Alphabet", "2x3");
+        StartRound();
         PlayRound();
+        Assert.DoesNotContain("Exception", printed.ToString());
+        Run("wait 16", "click CardBack1", "wait 1.5");
+        // The first face has not been matched this round, so a later one goes back to be dealt again.
+        Card[] pair = Faces().Where(face => face.Count() >= 2 && FaceIndex(face.Key) > 0).First().Take(2).ToArray();
+        Run("click " + pair[0].cardObject.name, "click " + pair[1].cardObject.name, "wait 2");
+        Assert.Equal(host.Game.matchLimit, Limit());
     }
 }
