@@ -48,8 +48,9 @@ public class GameTests
         for (int turn = 0; turn < 60 && host.Board.activeSelf; turn++)
         {
             Assert.False(host.EndScreen.activeSelf);
-            seen.UnionWith(Faces().Select(face => face.Key));
-            Card[] pair = Faces().Where(face => face.Count() >= 2).OrderBy(face => FaceIndex(face.Key)).First().Take(2).ToArray();
+            List<IGrouping<string, Card>> faces = Faces();
+            seen.UnionWith(faces.Select(face => face.Key));
+            Card[] pair = faces.Where(face => face.Count() >= 2).OrderBy(face => FaceIndex(face.Key)).First().Take(2).ToArray();
             Run("click " + pair[0].cardObject.name, "click " + pair[1].cardObject.name, "wait 2");
         }
         Assert.False(host.Board.activeSelf);
