@@ -220,10 +220,10 @@ public class GameScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        blah();
+        UpdateBoard();
     }
 
-    void blah()
+    void UpdateBoard()
     {
         //Check if a card has been hit, animate and match!
         if (Input.GetMouseButtonDown(0) && flipped < 2)
