@@ -28,10 +28,10 @@ public class Card   {
    }
 
    //Wraps an existing card object and sets its scale
-   public Card(GameObject prefab, Vector3 position, Vector3 scale)
+   public Card(GameObject cardObject, Vector3 position, Vector3 scale)
    {
-      _cardObject = prefab;
-      prefab.transform.localScale = scale;
+      _cardObject = cardObject;
+      cardObject.transform.localScale = scale;
       _flipped = 0;
       _index = -1;
    }

@@ -156,11 +156,11 @@ public class GameScript : MonoBehaviour
         // With limit 26 and 10 faces: 2 full passes add 20 pairs, and 6 leftover pairs come from
         // faces picked at random.
         int leftOver = limit % all_animals.Count;
-        int mutiplier = limit / all_animals.Count;
+        int multiplier = limit / all_animals.Count;
 
         Debug.Log((dbg++).ToString());
 
-        for (int i = 0; i < mutiplier; ++i)
+        for (int i = 0; i < multiplier; ++i)
         {
             for (int j = 0; j < all_animals.Count; ++j)
             {

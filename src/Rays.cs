@@ -19,9 +19,9 @@ public class Rays : MonoBehaviour {
     transform.Rotate(Vector3.down * Time.deltaTime * RotateSpeed * -1, Space.Self);
   }
 
-  public void SetCoords(Vector3 cords)
+  public void SetCoords(Vector3 coords)
   {
-    transform.position = cords;
+    transform.position = coords;
   }
 
   public void Deactivate()
