@@ -164,7 +164,7 @@ public class GameScript : MonoBehaviour
         {
             for (int j = 0; j < all_animals.Count; ++j)
             {
-                Texture2D tempTex = (Texture2D)all_animals[j];
+                Texture2D tempTex = all_animals[j];
                 playList.Add(tempTex);
                 playList.Add(tempTex);
             }
@@ -176,7 +176,7 @@ public class GameScript : MonoBehaviour
         List<Texture2D> leftOverFaces = new List<Texture2D>(all_animals);
         for (int i = 0; i < leftOver; ++i)
         {
-            Texture2D tempTex = (Texture2D)leftOverFaces[(int)Random.Range(0, leftOverFaces.Count)];
+            Texture2D tempTex = leftOverFaces[Random.Range(0, leftOverFaces.Count)];
             playList.Add(tempTex);
             playList.Add(tempTex);
             // Removing the picked face from this round's copy keeps leftover pairs from repeating
@@ -200,7 +200,7 @@ public class GameScript : MonoBehaviour
     {
         for (int i = arrayA.Length -1; i > 0; --i)
         {
-            int rInt = (int)Random.Range(0, i);
+            int rInt = Random.Range(0, i);
             Texture2D tempTex = arrayA[i];
             arrayA[i] = arrayA[rInt];
             arrayA[rInt] = tempTex;
@@ -210,7 +210,7 @@ public class GameScript : MonoBehaviour
     {
         for (int i = arrayA.Count - 1; i > 0; --i)
         {
-            int rInt = (int)Random.Range(0, i);
+            int rInt = Random.Range(0, i);
             Texture2D tempTex = arrayA[i];
             arrayA[i] = arrayA[rInt];
             arrayA[rInt] = tempTex;
@@ -360,8 +360,8 @@ public class GameScript : MonoBehaviour
         }
         else if (fList.Count == 2)
         {
-            Card cOneCard = (Card)fList[0];
-            Card cTwoCard = (Card)fList[1];
+            Card cOneCard = fList[0];
+            Card cTwoCard = fList[1];
 
             //Check if the textures are being animated, like
             //match or misMatch... Data trap card is animating
@@ -564,7 +564,7 @@ public class GameScript : MonoBehaviour
         ht_misMatch = new Hashtable();
         float time = 1f;
 
-        ht_misMatch.Add("z", (float)0);
+        ht_misMatch.Add("z", 0f);
         ht_misMatch.Add("time", time);
         ht_misMatch.Add("onCompleteTarget", cameraTarget);
         ht_misMatch.Add("oncomplete", "FlipBack");
@@ -589,7 +589,7 @@ public class GameScript : MonoBehaviour
                 //If true, then move the card down and update the database.
                 if (r < (height - 1) && cardDB[c, r] != null && cardDB[c, r + 1] == null)
                 {
-                    Card card_hit = (Card)cardDB[c, r];
+                    Card card_hit = cardDB[c, r];
                     FallDownCard(card_hit);
                 }
             }
@@ -801,7 +801,7 @@ public class GameScript : MonoBehaviour
 
         if (pbCopy.Count > 0)
         {
-            int rInt = (int)Random.Range(0, pbCopy.Count);
+            int rInt = Random.Range(0, pbCopy.Count);
             print("pbCopy.Count is " + pbCopy.Count + ". rInt is " + rInt);
 
             string textureName = spbCopy[rInt];
@@ -898,8 +898,8 @@ public class GameScript : MonoBehaviour
 
     void SetRandomTexture(ref Card card)
     {
-        int rint = (int)Random.Range(0, playList.Count);
-        Texture2D t = (Texture2D)playList[rint];
+        int rint = Random.Range(0, playList.Count);
+        Texture2D t = playList[rint];
         print("Spawn random card: " + playList[rint].name);
         playList.RemoveAt(rint);
         card.SetCardFace(t);
