@@ -154,8 +154,7 @@ public class CardSelect : MonoBehaviour
 				Texture2D raysTex = (Texture2D)raysObj.transform.FindChild("CardBack").transform.GetComponent<Renderer>().material.mainTexture;
 				// Compares texture references, so only the same asset instance matches.
 				if(raysTex==thetexture){
-					Texture2D rt = raysTextures[s];
-					raysObject.transform.GetComponentInChildren<Renderer>().material.mainTexture = rt;
+					raysObject.transform.GetComponentInChildren<Renderer>().material.mainTexture = raysTextures[s];
 				}
 			}
 		}

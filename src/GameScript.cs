@@ -284,8 +284,7 @@ public class GameScript : MonoBehaviour
                 if (cardDB[c, r] != null)
                 {
                     Card temp = cardDB[c, r];
-                    GameObject o = cardDB[c, r].cardObject;
-                    if (o.name == hit.name)
+                    if (temp.cardObject.name == hit.name)
                     {
                         return temp;
                     }
@@ -295,8 +294,7 @@ public class GameScript : MonoBehaviour
 
         // With no hit this returns a blank Card, which the caller then uses as if it were on the
         // board.
-        Card card = new Card();
-        return card;
+        return new Card();
     }
 
     void FlipFace(Card cCard)
